@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class GroundUnit : MonoBehaviour 
+{
+	void Start () 
+	{
+	
+	}
+	
+	
+	void Update () 
+	{
+	
+	}
+}
