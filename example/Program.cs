@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     static readonly string[] uiNames =
     {
@@ -33,10 +33,7 @@ static class Program
             switch (words[0])
             {
                 case "quit": return;
-                case "w": Press(UtilUser.instance.setTouchW); break;
-                case "s": Press(UtilUser.instance.setTouchS); break;
-                case "a": Press(UtilUser.instance.setTouchA); break;
-                case "d": Press(UtilUser.instance.setTouchD); break;
+                case "w": case "a": case "s": case "d": Press(words[0][0]); break;
                 case "reset": GameObject.Find(MapStart.CUBE_NAME)?.GetComponent<RollCubeNew>().resetPos(); break;
                 case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
                 case "click" when words.Length > 1: Click(words[1]); break;
@@ -47,15 +44,21 @@ static class Program
         }
     }
 
-    // A touch button held for one frame.
-    static void Press(Action<bool> touch)
+    /// <summary>Holds the touch button w, a, s or d for one frame.</summary>
+    public static void Press(char key)
     {
+        Action<bool> touch = key switch
+        {
+            'w' => UtilUser.instance.setTouchW, 's' => UtilUser.instance.setTouchS,
+            'a' => UtilUser.instance.setTouchA, _ => UtilUser.instance.setTouchD,
+        };
         touch(true);
         Engine.Frame();
         touch(false);
     }
 
-    static void Click(string name)
+    /// <summary>Clicks the shown toggle (it flips) or button NAME.</summary>
+    public static void Click(string name)
     {
         var go = GameObject.Find(name);
         if (go?.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = !toggle.isOn;

@@ -154,9 +154,8 @@ public static class Scenes
             case 't': Box("toThreeUnit", "toThreeUnit", pos); break;
             case '#': Box("blockUnit", "blockUnit", pos, 1); break;
             case 'p': case 'P': Box("gearGroundUnit" + pair, "gearGroundUnit", pos); break;
-            case 'm':
-            case 'b':
-                Box(ch == 'm' ? "groundUint_1" : "gearGroundUnit1", ch == 'm' ? ground : "gearGroundUnit", pos);
+            case 'm': case 'b': case 'B':
+                Box(ch == 'm' ? "groundUint_1" : "gearGroundUnit" + pair, ch == 'm' ? ground : "gearGroundUnit", pos);
                 Box("moveUnit", "moveUnit", new Vector3(pos.x, pos.y == GameDefine.FIRST_FLOOR_Y ? GameDefine.MOVE_BLOCK_FY : 4.4f, pos.z), 1);
                 break;
             case 'g': case 'G': case 'q': case 'Q':

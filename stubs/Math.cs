@@ -46,7 +46,8 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
+        public override string ToString() => $"({F(x)}, {F(y)}, {F(z)})";
+        static string F(float v) => (MathF.Round(v, 2) + 0f).ToString("0.##");
     }
 
     public struct Quaternion
