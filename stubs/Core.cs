@@ -82,7 +82,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && !dead && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) { active = value; }
 
@@ -122,7 +121,8 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) => Live.FirstOrDefault(o => o.tag == tag);
     }
 
-    public enum Space { World, Self }
+    // The scripts turn and move only in world space.
+    public enum Space { World }
 
     public class Transform : Component, IEnumerable
     {
@@ -142,13 +142,13 @@ namespace UnityEngine
             if (worldPositionStays) { position = pos; rotation = rot; }
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             var q = localPosition + localRotation * Vector3.Scale(localScale, p);
             return parent == null ? q : parent.TransformPoint(q);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             var q = Quaternion.Inverse(localRotation) * ((parent == null ? p : parent.InverseTransformPoint(p)) - localPosition);
             return new Vector3(q.x / localScale.x, q.y / localScale.y, q.z / localScale.z);
@@ -166,10 +166,8 @@ namespace UnityEngine
             set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo) =>
-            rotation = relativeTo == Space.World ? Quaternion.Euler(eulers) * rotation : rotation * Quaternion.Euler(eulers);
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.World ? translation : rotation * translation;
+        public void Rotate(Vector3 eulers, Space relativeTo) => rotation = Quaternion.Euler(eulers) * rotation;
+        public void Translate(Vector3 translation, Space relativeTo) => position += translation;
 
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public Transform GetChild(int index) => children[index];
