@@ -1,6 +1,7 @@
 // The example: plays the game from a terminal. It loads the title, reads the player's commands, runs frames
 // on the Unity stand-in and prints what a player would see and hear.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -25,7 +26,7 @@ public static class Program
         };
         Console.WriteLine("commands: w a s d | click NAME | reset | wait SECONDS | quit");
         SceneManager.LoadScene(GameStartView.SCENE_NAME);
-        Engine.Run(3);
+        RunFrames();
         Report();
         for (string line; (line = Console.ReadLine()) != null;)
         {
@@ -35,12 +36,26 @@ public static class Program
                 case "quit": return;
                 case "w": case "a": case "s": case "d": Press(words[0][0]); break;
                 case "reset": GameObject.Find(MapStart.CUBE_NAME)?.GetComponent<RollCubeNew>().resetPos(); break;
-                case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+                case "wait" when words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds):
+                    Engine.Run(seconds); break;
                 case "click" when words.Length > 1: Click(words[1]); break;
                 default: Console.WriteLine("commands: w a s d | click NAME | reset | wait SECONDS | quit"); continue;
             }
-            Engine.Run(3);
+            RunFrames();
             Report();
+        }
+    }
+
+    static readonly HashSet<GameObject> lit = new HashSet<GameObject>();
+
+    /// <summary>Runs the 3 s of frames after a command, noting the shine units lit at any of them.</summary>
+    static void RunFrames()
+    {
+        lit.Clear();
+        for (int n = (int)MathF.Round(3 / Time.deltaTime); n > 0; n--)
+        {
+            Engine.Frame();
+            lit.UnionWith(GameObject.FindGameObjectsWithTag("shineUnit").Where(u => Alpha(u) > 0.05f));
         }
     }
 
@@ -81,8 +96,7 @@ public static class Program
             parts.Add($"cube {cube.transform.position} size {cube.GetComponent<Collider>().bounds.size}");
             parts.Add($"steps {GameDefine.getRoleStep()} fails {GameDefine.getFailCnt()}");
             parts.Add($"camera {GameObject.FindGameObjectWithTag("MainCamera").transform.position}");
-            var lit = GameObject.FindGameObjectsWithTag("shineUnit").Count(u => Alpha(u) > 0.05f);
-            if (lit > 0) parts.Add($"{lit} shine lit");
+            if (lit.Count > 0) parts.Add($"{lit.Count} shine lit");
             foreach (var gear in GameObject.FindGameObjectsWithTag("gearUnit").Concat(GameObject.FindGameObjectsWithTag("oppositeGearUnit")))
                 parts.Add($"{gear.name} {(gear.transform.localScale.y > 0.5f ? "raised" : "lowered")}");
             foreach (var block in GameObject.FindGameObjectsWithTag("moveUnit")) parts.Add($"move block {block.transform.position}");
