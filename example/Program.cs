@@ -94,7 +94,7 @@ public static class Program
         if (cube != null)
         {
             parts.Add($"cube {cube.transform.position} size {cube.GetComponent<Collider>().bounds.size}");
-            parts.Add($"steps {GameDefine.getRoleStep()} fails {GameDefine.getFailCnt()}");
+            parts.Add($"steps {GameDefine.getRoleStep()} fails {PlayerPrefs.GetInt(GameDefine.KEY_FAIL_CNT)}");
             parts.Add($"camera {GameObject.FindGameObjectWithTag("MainCamera").transform.position}");
             if (lit.Count > 0) parts.Add($"{lit.Count} shine lit");
             foreach (var gear in GameObject.FindGameObjectsWithTag("gearUnit").Concat(GameObject.FindGameObjectsWithTag("oppositeGearUnit")))

@@ -62,12 +62,14 @@ public class LevelTests : World
         var cube = Play(Plain);
         Roll("a", 1);
         Assert.True(cube.transform.position.y < 0);
-        Assert.Equal(1, GameDefine.getFailCnt());
         Assert.Equal(1, PlayerPrefs.GetInt(GameDefine.KEY_FAIL_CNT));
         Assert.Equal(1, PlayerPrefs.GetInt(GameDefine.KEY_CHAPTER_FAIL));
         Engine.Run(3);
         Assert.Equal("(0, 1, 0)", At(cube));
         Assert.Equal("(1, 2, 1)", Size(cube));
+        Roll("a", 4);
+        Assert.Equal(2, PlayerPrefs.GetInt(GameDefine.KEY_FAIL_CNT));
+        Assert.Equal(2, PlayerPrefs.GetInt(GameDefine.KEY_CHAPTER_FAIL));
     }
 
     [Fact]

@@ -77,6 +77,17 @@ public class RuleTests : World
     }
 
     [Fact]
+    public void EveryMoveBlockOnTheFloorMovesEachStepFromItsOwnHeading()
+    {
+        Play("o.ooE\nm.mo.\n....S");
+        var blocks = GameObject.FindGameObjectsWithTag("moveUnit");
+        string Move(Vector3 cube) { BlockMoveAi.inc.checkBlockMove(Cells(cube)); Engine.Run(0.4f); return string.Join(" ", blocks.Select(At)); }
+        Assert.Equal("(-4, 0.5, 2) (-2, 0.5, 1)", Move(Cell(-1, 1)));
+        Assert.Equal("(-4, 0.5, 2) (-1, 0.5, 1)", Move(Cell(-4, 1)));
+        Assert.Equal("(-4, 0.5, 1) (-2, 0.5, 1)", Move(Cell(0, 0)));
+    }
+
+    [Fact]
     public void GameDefineSavesAndAddsUpTheRecordsAndKnowsTheChapterOrder()
     {
         GameDefine.initChapter(1, 3);
@@ -90,12 +101,12 @@ public class RuleTests : World
         GameDefine.addRoleStep();
         GameDefine.saveStepData();
         GameDefine.saveStepData();
-        Assert.Equal(4, PlayerPrefs.GetInt("step"));
-        Assert.Equal(4, GameDefine.getTempStep());
+        Assert.Equal(2, PlayerPrefs.GetInt("step"));
+        Assert.Equal(2, GameDefine.getTempStep());
         GameDefine.addAndSaveFailCnt();
         GameDefine.addAndSaveFailCnt();
-        Assert.Equal(3, PlayerPrefs.GetInt("fail_cnt"));
-        Assert.Equal(3, GameDefine.getTempFail());
+        Assert.Equal(2, PlayerPrefs.GetInt("fail_cnt"));
+        Assert.Equal(2, GameDefine.getTempFail());
         Assert.Equal(-1, GameDefine.getRoleData(GameDefine.KEY_BGM_OPEN));
         Assert.True(GameDefine.getBtmSet());
         Assert.Equal(1, PlayerPrefs.GetInt(GameDefine.KEY_BGM_OPEN));
@@ -150,6 +161,9 @@ public class RuleTests : World
         Assert.Equal("chapter1_2", Loaded);
         scenes.gotoScene(GameStartView.SCENE_NAME);
         Engine.Frame();
+        Assert.Equal("GameStartScene", Loaded);
+        scenes.gotoSceneByFade(GameStartView.SCENE_NAME);
+        Engine.Run(7);
         Assert.Equal("GameStartScene", Loaded);
     }
 

@@ -98,7 +98,7 @@ public class ChangeSceneManager {
 			SceneManager.LoadScene (sceneName);
 		}
 		
-		if (sceneName != "GameStartScene") {
+		if ((sceneName ?? nextSceneName) != "GameStartScene") {
 			SceneManager.LoadScene ("chapterUI" , LoadSceneMode.Additive);
 		}
 	}

@@ -168,6 +168,7 @@ public class GameDefine{
 		}
 
 		setAndSaveRoleData (KEY_CHAPTER_STEP);
+		role_step = 0;
 	}
 	
 	public static void resetAllRoleData()
@@ -192,6 +193,7 @@ public class GameDefine{
 		}
 		
 		setAndSaveRoleData (KEY_CHAPTER_FAIL);
+		fail_cnt = 0;
 	}
 	
 	public static void saveGameChapter()

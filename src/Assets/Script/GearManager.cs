@@ -124,6 +124,7 @@ public class GearManager {
         A = int.Parse (a.name.Substring (a.name.Length - 1 , 1));
         B = int.Parse (b.name.Substring (b.name.Length - 1 , 1));
 
+        if (A == B) return 0;
         if (A >= B) return 1;
         return -1;
     }

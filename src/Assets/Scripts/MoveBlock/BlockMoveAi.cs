@@ -94,7 +94,7 @@ public class BlockMoveAi
             next = mb.getDir();
             if (mb.getStayGroundY() != SwitchManager.inc.getGroundPosY()) continue;
 
-            if (next != Vector2.zero) firIdx = four_dir.IndexOf(next);
+            firIdx = next != Vector2.zero ? four_dir.IndexOf(next) : 0;
             
             for (int k = 0; k < n; k++) 
             {
@@ -112,11 +112,11 @@ public class BlockMoveAi
                 {
 					if(lieHs.Contains(go))//不能踩在人的头上。
 					{
-                        return;
+                        break;
 					}
 					mb.setDir(four_dir[i]);
                     mb.getBody().transform.DOMove(new Vector3(go.x, mb.getBody().transform.position.y, go.z), 0.3f);
-                    return;
+                    break;
                 }
             }
         }
