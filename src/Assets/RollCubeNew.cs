@@ -101,28 +101,28 @@ public class RollCubeNew : MonoBehaviour {
         }
         if ((UtilUser.instance.getInputW() && curKeyCode == KeyCode.None) 
             || isCurKeyCode(KeyCode.W)) {//按w(上)
-            if (setFromTo(1)) {
+            if (setFromTo(GameDefine.TYPE_W)) {
                 ts.rotation = Quaternion.Lerp(fromA, toA, curCount);
                 posLine = getMovePosInfo();
                 ts.position = new Vector3(disX, posLine[1], posLine[0]);
             }
         } else if ((UtilUser.instance.getInputS() && curKeyCode == KeyCode.None) 
                 || isCurKeyCode(KeyCode.S)) {//按s(下)
-            if (setFromTo(2)) {
+            if (setFromTo(GameDefine.TYPE_S)) {
                 ts.rotation = Quaternion.Lerp(fromA, toA, curCount);
                 posLine = getMovePosInfo();
                 ts.position = new Vector3(disX, posLine[1], posLine[0]);
             }
         } else if ((UtilUser.instance.getInputA() && curKeyCode == KeyCode.None) 
                 || isCurKeyCode(KeyCode.A)) {//按a(左)
-            if (setFromTo(3)) {
+            if (setFromTo(GameDefine.TYPE_A)) {
                 ts.rotation = Quaternion.Lerp(fromA, toA, curCount);
                 posLine = getMovePosInfo();
                 ts.position = new Vector3(posLine[0], posLine[1], disZ);
             }
         } else if ((UtilUser.instance.getInputD() && curKeyCode == KeyCode.None) 
                 || isCurKeyCode(KeyCode.D)) {//按d(右)
-            if (setFromTo(4)) {
+            if (setFromTo(GameDefine.TYPE_D)) {
                 ts.rotation = Quaternion.Lerp(fromA, toA, curCount);
                 posLine = getMovePosInfo();
                 ts.position = new Vector3(posLine[0], posLine[1], disZ);
@@ -139,39 +139,39 @@ public class RollCubeNew : MonoBehaviour {
             rig.constraints = RigidbodyConstraints.None;
             float degrees = 90;
             switch (type) {
-                case 1:
+                case GameDefine.TYPE_W:
                     curKeyCode = KeyCode.W;
                     break;
-                case 2:
+                case GameDefine.TYPE_S:
                     curKeyCode = KeyCode.S;
                     break;
-                case 3:
+                case GameDefine.TYPE_A:
                     curKeyCode = KeyCode.A;
                     break;
-                case 4:
+                case GameDefine.TYPE_D:
                     curKeyCode = KeyCode.D;
                     break;
             }
             setMoveDis(curKeyCode);
-            if(resultStatus == 5) {
+            if(resultStatus == GameDefine.BLOCK) {
                 UtilUser.instance.isInInterval("playBlockCilp", 1f);
                 curKeyCode = KeyCode.None;
                 return false;
             }
             switch (type) {
-                case 1:
+                case GameDefine.TYPE_W:
                     toA = Quaternion.AngleAxis(degrees, Vector3.right) * fromA;
                     standObjToAng = Quaternion.AngleAxis(degrees, Vector3.right);
                     break;
-                case 2:
+                case GameDefine.TYPE_S:
                     toA = Quaternion.AngleAxis(-degrees, Vector3.right) * fromA;
                     standObjToAng = Quaternion.AngleAxis(-degrees, Vector3.right);
                     break;
-                case 3:
+                case GameDefine.TYPE_A:
                     toA = Quaternion.AngleAxis(degrees, Vector3.forward) * fromA;
                     standObjToAng = Quaternion.AngleAxis(degrees, Vector3.forward);
                     break;
-                case 4:
+                case GameDefine.TYPE_D:
                     toA = Quaternion.AngleAxis(-degrees, Vector3.forward) * fromA;
                     standObjToAng = Quaternion.AngleAxis(-degrees, Vector3.forward);
                     break;
@@ -203,7 +203,7 @@ public class RollCubeNew : MonoBehaviour {
                     });
                     playAduio(groundClip);
                     checkCameraFollow(toPos);
-                } else if(resultStatus == 1) {
+                } else if(resultStatus == GameDefine.FALL_DOWN) {
                     playAduio(failClip);
                     //调整准备开始位置
                     SwitchManager.inc.resetOrderIdx();
@@ -211,17 +211,17 @@ public class RollCubeNew : MonoBehaviour {
                     rig.AddTorque(fallDownAxis * fallDownAngle);
                     isCanControl = false; 
                     rig.useGravity = true;
-                } else if(resultStatus == 4) {
+                } else if(resultStatus == GameDefine.FALL_DOWN_BOUND) {
                     playAduio(failClip);
                     rig.constraints = RigidbodyConstraints.None;
                     rig.AddTorque(fallDownAxis * fallDownAngle);
                     isCanControl = false;
                     rig.useGravity = true;
-                } else if (resultStatus == 3) {
+                } else if (resultStatus == GameDefine.HOLE) {
                     resetStatus();
                     col.isTrigger = true;
                     Invoke("setIsTriggerFalse", 0.8f);
-                } else if (resultStatus == 2) {
+                } else if (resultStatus == GameDefine.PASS) {
                     rig.useGravity = true;
                     isCanControl = false;
                     GroundManager.instance.endMap();
@@ -265,12 +265,12 @@ public class RollCubeNew : MonoBehaviour {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.z - posPoint.z);
                 gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(1, bHight, gHight_1, gHight);
+                isFalldown = checkLieArea(GameDefine.TYPE_W, bHight, gHight_1, gHight);
                 standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
                 standChild.localPosition = new Vector3(rayPoint.x, x_2, -gHight);
                 rayPoint.z = UtilUser.instance.holdOne(rayPoint.z, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(1);
+                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_W);
                     if(gHight_2 < rayPoint.z) {
                         standTs.position = new Vector3(rayPoint.x, x_3, gHight_2);
                         standChild.localPosition = new Vector3(0, x_2, -gHight + (rayPoint.z - gHight_2));
@@ -282,12 +282,12 @@ public class RollCubeNew : MonoBehaviour {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.z - posPoint.z);
                 gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(2, bHight, gHight_1, gHight);
+                isFalldown = checkLieArea(GameDefine.TYPE_S, bHight, gHight_1, gHight);
                 standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
                 standChild.localPosition = new Vector3(rayPoint.x, x_2, gHight);
                 rayPoint.z = UtilUser.instance.holdOne(rayPoint.z, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(2);
+                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_S);
                     if (gHight_2 > rayPoint.z) {
                         standTs.position = new Vector3(rayPoint.x, x_3, gHight_2);
                         standChild.localPosition = new Vector3(0, x_2, gHight - (gHight_2 - rayPoint.z));
@@ -299,12 +299,12 @@ public class RollCubeNew : MonoBehaviour {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.x - posPoint.x);
                 gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(3, bHight, gHight_1, gHight);
+                isFalldown = checkLieArea(GameDefine.TYPE_A, bHight, gHight_1, gHight);
                 standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
                 standChild.localPosition = new Vector3(gHight, x_2, 0);
                 rayPoint.x = UtilUser.instance.holdOne(rayPoint.x, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(3);
+                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_A);
                     if(gHight_2 > rayPoint.x) {
                         standTs.position = new Vector3(UtilUser.instance.holdOne(gHight_2, 10), x_3, rayPoint.z);
                         standChild.localPosition = new Vector3(gHight - (gHight_2 - rayPoint.x), x_2, 0);
@@ -316,12 +316,12 @@ public class RollCubeNew : MonoBehaviour {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.x - posPoint.x);
                 gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(4, bHight, gHight_1, gHight);
+                isFalldown = checkLieArea(GameDefine.TYPE_D, bHight, gHight_1, gHight);
                 standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
                 standChild.localPosition = new Vector3(-gHight, x_2, 0);
                 rayPoint.x = UtilUser.instance.holdOne(rayPoint.x, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(4);
+                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_D);
                     if (gHight_2 < rayPoint.x) {
                         standTs.position = new Vector3(gHight_2, x_3, rayPoint.z);
                         standChild.localPosition = new Vector3(-gHight + (rayPoint.x - gHight_2), x_2, 0);
@@ -354,7 +354,7 @@ public class RollCubeNew : MonoBehaviour {
         float posX = transform.position.x;
         lieAreaHS.Clear();
         float checkPosAxis = 0;
-        byte checkFallDownType = 0;//0->x & y, else->x & z
+        byte checkFallDownType = TYPE_WS;//0->x & y, else->x & z
         if(isTestPos) {
             foreach (var pos in testPosList) {
                 Destroy(pos);
@@ -363,7 +363,7 @@ public class RollCubeNew : MonoBehaviour {
         }
         float yPos = SwitchManager.inc.getGroundPosY();
         switch (dir) {
-            case 1:
+            case GameDefine.TYPE_W:
                 checkPosAxis = transform.position.x;
                 posY = posY + farawayVal - 0.5f;
                 posX = posX - length / 2 + 0.5f;
@@ -375,7 +375,7 @@ public class RollCubeNew : MonoBehaviour {
                     }
                 }
                 break;
-            case 2:
+            case GameDefine.TYPE_S:
                 checkPosAxis = transform.position.x;
                 posY = posY - farawayVal + 0.5f;
                 posX = posX - length / 2 + 0.5f;
@@ -387,8 +387,8 @@ public class RollCubeNew : MonoBehaviour {
                     }
                 }
                 break;
-            case 3:
-                checkFallDownType = 2;
+            case GameDefine.TYPE_A:
+                checkFallDownType = TYPE_AD;
                 checkPosAxis = transform.position.z;
                 posX = posX - farawayVal + 0.5f;
                 posY = posY + length / 2 - 0.5f;
@@ -400,8 +400,8 @@ public class RollCubeNew : MonoBehaviour {
                     }
                 }
                 break;
-            case 4:
-                checkFallDownType = 2;
+            case GameDefine.TYPE_D:
+                checkFallDownType = TYPE_AD;
                 checkPosAxis = transform.position.z;
                 posX = posX + farawayVal - 0.5f;
                 posY = posY + length / 2 - 0.5f;
@@ -421,11 +421,11 @@ public class RollCubeNew : MonoBehaviour {
         }
         //0 is good for ground , 1 is falldown, 2 is goal
         if (GroundManager.instance.isToBlock(lieAreaHS)) {
-            resultStatus = 5;
+            resultStatus = GameDefine.BLOCK;
         } else {
             resultStatus = GroundManager.instance.lieMapArea(lieAreaHS, out fallDownAxis, curKeyCode, hight, UtilUser.instance.holdOne(checkPosAxis, 10), checkFallDownType);
         }
-        if (resultStatus == 1) {
+        if (resultStatus == GameDefine.FALL_DOWN) {
             GameDefine.addAndSaveFailCnt();
             return true;
         }
@@ -504,7 +504,7 @@ public class RollCubeNew : MonoBehaviour {
         collisionPos.y = UtilUser.instance.holdOne(collisionPos.y, 10);
         SwitchManager.inc.setSecGround(collisionPos.y); //to change ground posY 
         string colName = collision.collider.name;
-        if (colName == "resetUnit" && resultStatus == 3) {
+        if (colName == "resetUnit" && resultStatus == GameDefine.HOLE) {
             GroundManager.instance.setPreLiePos(collisionPos);
             HashSet<Vector3> hitPosSet = new HashSet<Vector3>();
             hitPosSet.Add(collisionPos);

@@ -155,13 +155,13 @@ public class SwitchManager
 
     public float getGroundPosY()
     {
-        if (_isSecGround) return 3.8f;
-        else return -0.1f;
+        if (_isSecGround) return GameDefine.SECOND_FLOOR_Y;
+        else return GameDefine.FIRST_FLOOR_Y;
     }
 
     public void setSecGround(float posY)
     {
-        if (posY == 3.8f) _isSecGround = true;
+        if (posY == GameDefine.SECOND_FLOOR_Y) _isSecGround = true;
         else _isSecGround = false;
     }
 

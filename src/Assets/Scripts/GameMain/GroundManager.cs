@@ -211,7 +211,7 @@ public class GroundManager
             oppositeGearObj.transform.position = new Vector3(oppositeGearObj.transform.position.x, UtilUser.instance.holdOne(oppositeGearObj.transform.position.y, 10), oppositeGearObj.transform.position.z);
 
             oppsiteGearDic.Add(oppositeGearObj.transform.position, true);
-            oppositeGearObj.transform.localScale = new Vector3(1, 0.06f, 1);
+            oppositeGearObj.transform.localScale = new Vector3(1, GameDefine.gearScaleY, 1);
             oppositeGearPosHs.Add(oppsiteGearDic);
             oppositeGearObjHs.Add(oppositeGearObj);
             oppositeGearObj.SetActive(false);
@@ -244,10 +244,10 @@ public class GroundManager
 
         boundsDic.Clear();
         preLiePosHS.Clear();
-        boundsDic.Add(3, 0);
-        boundsDic.Add(4, 0);
-        boundsDic.Add(2, 0);
-        boundsDic.Add(1, 0);
+        boundsDic.Add(GameDefine.TYPE_A, 0);
+        boundsDic.Add(GameDefine.TYPE_D, 0);
+        boundsDic.Add(GameDefine.TYPE_S, 0);
+        boundsDic.Add(GameDefine.TYPE_W, 0);
         endPos = endUnit.transform.position;
         mapPosHs.Add(endPos);
     }
@@ -270,7 +270,7 @@ public class GroundManager
         
         foreach (GameObject ground in mapObjHs)
         {
-            if (ground.transform.position.y == -0.1f && ground.transform.position.x == 0 && ground.transform.position.z == 0 && !MapStart.isBigChapter)
+            if (ground.transform.position.y == GameDefine.FIRST_FLOOR_Y && ground.transform.position.x == 0 && ground.transform.position.z == 0 && !MapStart.isBigChapter)
             {
                 continue;
             }
@@ -403,7 +403,7 @@ public class GroundManager
 
             cube.transform.DOMove(cube.transform.position, allCnt * 0.05f + 0.5f).OnComplete(() =>
              {
-                 endUnit.transform.DOMove(new Vector3(0, -0.1f, 0), 1.5f);
+                 endUnit.transform.DOMove(new Vector3(0, GameDefine.FIRST_FLOOR_Y, 0), 1.5f);
                  cube.transform.DOMove(new Vector3(0, cube.transform.position.y, 0), 1.5f).OnComplete(gotoNextScene);
 
              });
@@ -588,22 +588,22 @@ public class GroundManager
                 }
 
             }
-            boundsDic[3] = leftX - 0.5f;
-            boundsDic[4] = rightX + 0.5f;
-            boundsDic[2] = topZ - 0.5f;
-            boundsDic[1] = buttonZ + 0.5f;
+            boundsDic[GameDefine.TYPE_A] = leftX - 0.5f;
+            boundsDic[GameDefine.TYPE_D] = rightX + 0.5f;
+            boundsDic[GameDefine.TYPE_S] = topZ - 0.5f;
+            boundsDic[GameDefine.TYPE_W] = buttonZ + 0.5f;
         }
         else
         {
-            boundsDic[3] = rightX - 0.5f;
-            boundsDic[4] = leftX + 0.5f;
-            boundsDic[2] = topZ - 0.5f;
-            boundsDic[1] = buttonZ + 0.5f;
+            boundsDic[GameDefine.TYPE_A] = rightX - 0.5f;
+            boundsDic[GameDefine.TYPE_D] = leftX + 0.5f;
+            boundsDic[GameDefine.TYPE_S] = topZ - 0.5f;
+            boundsDic[GameDefine.TYPE_W] = buttonZ + 0.5f;
         }
 
         if (preLiePosHS.Contains(endPos) && preLiePosHS.Count == 1 && area.Count == 1)
         {
-            return 2;
+            return GameDefine.PASS;
         }
         if (liedCnt == 1)
         {
@@ -611,7 +611,7 @@ public class GroundManager
             {
                 if (value == throughUnit)
                 {
-                    return 3;
+                    return GameDefine.HOLE;
                 }
             }
 
@@ -630,7 +630,7 @@ public class GroundManager
 
         if (liedCnt >= minNum)
         {
-            return 0;
+            return GameDefine.NOT_FALLDOWN;
         }
         if (liedCnt == hight)
         {
@@ -644,7 +644,7 @@ public class GroundManager
             }
             if (hasLiedCnt == hight)
             {
-                return 0;
+                return GameDefine.NOT_FALLDOWN;
             }
         }
         if (liedCnt == 1 && hight == 1)
@@ -675,7 +675,7 @@ public class GroundManager
                     tag = 3;
                 }
             }
-            if (type == 2)
+            if (type == RollCubeNew.TYPE_AD)
             {
                 if (tag == 0)
                 {
@@ -698,7 +698,7 @@ public class GroundManager
                 }
             }
 
-            return 4;
+            return GameDefine.FALL_DOWN_BOUND;
 
         }
 
@@ -718,20 +718,20 @@ public class GroundManager
                 axisVec = Vector3.back;
                 break;
         }
-        return 1;
+        return GameDefine.FALL_DOWN;
     }
     public float mapBounds(byte dir)
     {
         switch (dir)
         {
-            case 3:
-                return boundsDic[3];
-            case 4:
-                return boundsDic[4];
-            case 1:
-                return boundsDic[1];
+            case GameDefine.TYPE_A:
+                return boundsDic[GameDefine.TYPE_A];
+            case GameDefine.TYPE_D:
+                return boundsDic[GameDefine.TYPE_D];
+            case GameDefine.TYPE_W:
+                return boundsDic[GameDefine.TYPE_W];
             default:
-                return boundsDic[2];
+                return boundsDic[GameDefine.TYPE_S];
         }
     }
     public bool isFinMapStart { get { return isFinishMapStart; } set { isFinishMapStart = value; } }

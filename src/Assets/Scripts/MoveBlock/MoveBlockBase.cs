@@ -13,8 +13,8 @@ public class MoveBlockBase
     public MoveBlockBase(GameObject obj)
     {
         body = obj;
-        if (body.transform.position.y == 0.5f) gy = -0.1f;
-        else gy = 3.8f;
+        if (body.transform.position.y == GameDefine.MOVE_BLOCK_FY) gy = GameDefine.FIRST_FLOOR_Y;
+        else gy = GameDefine.SECOND_FLOOR_Y;
         dir = Vector2.zero;
     }
     public GameObject getBody()
