@@ -416,7 +416,7 @@ public class RollCubeNew : MonoBehaviour {
         }
         if (isTestPos) {
             foreach (var pos in lieAreaHS) {
-                testPosList.Add(Instantiate(posTestObj, new Vector3(pos[0], pos[1], pos[2]), Quaternion.Euler(0, 0, 0)));
+                testPosList.Add(Instantiate(posTestObj, pos, Quaternion.Euler(0, 0, 0)));
             }
         }
         //0 is good for ground , 1 is falldown, 2 is goal

@@ -47,7 +47,6 @@ public class ShineManager
     public void checkFadeToRight(RollCubeNew cube, HashSet<Vector3> lieArea)
     {
         if (lieArea.Count > 1) return;
-        float groundY = UtilUser.instance.holdOne(cube.transform.position.y - 0.1f - cube.getHelfHight(), 10);
         Vector3 pos = Vector3.zero;
         foreach (Vector3 v in lieArea)
         {

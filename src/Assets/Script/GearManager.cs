@@ -97,7 +97,6 @@ public class GearManager {
 					if (key.ContainsValue(collPos) || key.ContainsValue (blockReviseV))
 					{
 						GameObject gameObj = gearDic[key];
-						int gearType = UtilUser.instance.getLastChatToInt (gameObj.name);
 						bool val = GroundManager.instance.setGear(gameObj.transform.position);
 						if (val)
 						{

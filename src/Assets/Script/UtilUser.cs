@@ -31,7 +31,7 @@ public class UtilUser {
     
     public float holdOne(float val , float bei = 10f)
     {
-        return val =  Mathf.Round (val*bei)/bei;
+        return Mathf.Round (val*bei)/bei;
     }
     
     public Vector3 randForXZ(float dis = 1f)

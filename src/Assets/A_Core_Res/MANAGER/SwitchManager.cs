@@ -117,8 +117,6 @@ public class SwitchManager
     {
         if (lieArea.Count > 1) return Vector3.zero;
         Vector3 retPos = Vector3.zero;
-        float groundY = UtilUser.instance.holdOne(cube.transform.position.y - 0.1f - cube.getHelfHight(), 10);
-
         Vector3 pos = Vector3.zero;
         foreach (Vector3 v in lieArea)
         {

@@ -393,7 +393,7 @@ public class GroundManager
             {
 
                 Vector3 pos = moveBlock.transform.position;
-                moveBlock.transform.DOMove(pos + UnityEngine.Vector3.up, 0.5f).SetDelay(tm).OnComplete(() =>
+                moveBlock.transform.DOMove(pos + Vector3.up, 0.5f).SetDelay(tm).OnComplete(() =>
                 {
                     moveBlock.SetActive(false);
                 });
@@ -459,9 +459,9 @@ public class GroundManager
                 else
                 {
                     
-                    UnityEngine.Object item = (UnityEngine.GameObject)Resources.Load("prefab/gongxi", typeof(UnityEngine.GameObject));
+                    GameObject item = (GameObject)Resources.Load("prefab/gongxi", typeof(GameObject));
                     
-                    ((GameObject)item).transform.DOMoveX(0, 0).SetDelay(4).OnComplete(() =>
+                    item.transform.DOMoveX(0, 0).SetDelay(4).OnComplete(() =>
                     {
                         mainCamera.GetComponent<CameraFollow>().stopUpdatePos();
                         Vector3 endPos = new Vector3(2.77f, 3.72f, 5.5f);
@@ -472,18 +472,18 @@ public class GroundManager
                         mainCamera.transform.DOMove(endPos,2).OnComplete(()=>
                         {
                             mainCamera.GetComponent<CameraFollow>().playEnding();
-                            ((GameObject)item).transform.DOMoveX(0, 0).SetDelay(35).OnComplete(()=>
+                            item.transform.DOMoveX(0, 0).SetDelay(35).OnComplete(()=>
                             {
                                 ChangeSceneManager.inc.gotoSceneByFade("GameStartScene");
                             });
                         });
                     });
                     
-                    item=UnityEngine.GameObject.Instantiate(item);
-                    UtilUser.instance.setMaterialColor(((GameObject)item).transform, new Color(1, 1, 1, 0));
-                    UtilUser.instance.doTweenMaterial(((GameObject)item).transform, new Color(1, 1, 1, 1), 1.5f);
-                    ((GameObject)item).transform.position = cube.transform.position;
-                    ((GameObject)item).transform.DOMove(new Vector3(6.11f, 1, 4.97f), 1.5f);
+                    item=GameObject.Instantiate(item);
+                    UtilUser.instance.setMaterialColor(item.transform, new Color(1, 1, 1, 0));
+                    UtilUser.instance.doTweenMaterial(item.transform, new Color(1, 1, 1, 1), 1.5f);
+                    item.transform.position = cube.transform.position;
+                    item.transform.DOMove(new Vector3(6.11f, 1, 4.97f), 1.5f);
                     
                 }
 

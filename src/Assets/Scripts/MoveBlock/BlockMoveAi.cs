@@ -126,12 +126,10 @@ public class BlockMoveAi
     public BlockMoveAi()
     {
         blockHs = new HashSet<MoveBlockBase>();
-		List<Vector2> dirs = new List<Vector2>();
-        dirs.Add(Vector2.right);
-        dirs.Add(Vector2.down);
-        dirs.Add(Vector2.left);
-        dirs.Add(Vector2.up);
-
-        four_dir = dirs;
+		four_dir = new List<Vector2>();
+        four_dir.Add(Vector2.right);
+        four_dir.Add(Vector2.down);
+        four_dir.Add(Vector2.left);
+        four_dir.Add(Vector2.up);
     }
 }
