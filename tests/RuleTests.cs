@@ -108,7 +108,7 @@ public class RuleTests : World
         Assert.Equal(2, PlayerPrefs.GetInt("fail_cnt"));
         Assert.Equal(2, GameDefine.getTempFail());
         Assert.Equal(-1, GameDefine.getRoleData(GameDefine.KEY_BGM_OPEN));
-        Assert.True(GameDefine.getBtmSet());
+        Assert.True(GameDefine.getBgmSet());
         Assert.Equal(1, PlayerPrefs.GetInt(GameDefine.KEY_BGM_OPEN));
         GameDefine.initChapter(4, 0);
         Assert.False(GameDefine.isHasNextScene());

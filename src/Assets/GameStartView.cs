@@ -27,7 +27,7 @@ public class GameStartView : MonoBehaviour {
     private Color imgC;
 
     private void Awake() {
-        if(GameDefine.getBtmSet())
+        if(GameDefine.getBgmSet())
             AudioManager.Instance.Play("littleChapterBg");
     }
 
@@ -48,7 +48,7 @@ public class GameStartView : MonoBehaviour {
         BGMObject = GameObject.Find("BGMBtn");
         BGMBtn = BGMObject.GetComponent<Toggle>();
         BGMBtn.onValueChanged.AddListener(onChangeBgm);
-        if (GameDefine.getBtmSet()) {
+        if (GameDefine.getBgmSet()) {
             BGMBtn.isOn = true;
         } else {
             BGMBtn.isOn = false;
@@ -106,11 +106,11 @@ public class GameStartView : MonoBehaviour {
 
     void ContinueGameClick(bool val) {
         audioObj.Play();
-        int toSceneName = GameDefine.getRoleData("game_chapter");
-        if(toSceneName == -1) {
+        int chapter = GameDefine.getRoleData("game_chapter");
+        if(chapter == -1) {
             return;
         }
-        gotoOtherScene(toSceneName);
+        gotoOtherScene(chapter);
     }
 
     void ContinueGame() {

@@ -255,7 +255,7 @@ public class GameDefine{
 		}
 	}
 	
-	public static bool getBtmSet()
+	public static bool getBgmSet()
 	{
 		if (PlayerPrefs.HasKey(KEY_BGM_OPEN))
 		{
