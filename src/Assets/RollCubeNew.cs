@@ -251,29 +251,29 @@ public class RollCubeNew : MonoBehaviour {
         Vector3 posPoint = new Vector3(0, 0, 0);
         Vector3 rayPoint;
         float gHight = 0;
-        float gHight_1 = 0;
-        float gHight_2 = 0;
+        float length = 0;
+        float bound = 0;
         //find min posPoint from ground
         if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y + rayDis, transform.position.z), Vector3.down, out hitInfo, rayDis, objLayer)) {
             posPoint = hitInfo.point;
         }
         float bHight = (posPoint.y - transform.position.y) * 2;
-        float x_2 = UtilUser.instance.holdOne(bHight / 2, 10);
-        float x_3 = UtilUser.instance.holdOne(posPoint.y - bHight, 10);
+        float childY = UtilUser.instance.holdOne(bHight / 2, 10);
+        float standY = UtilUser.instance.holdOne(posPoint.y - bHight, 10);
         if (code == KeyCode.W) {
             if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z + rayDis), Vector3.back, out hitInfo, rayDis, objLayer)) {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.z - posPoint.z);
-                gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(GameDefine.TYPE_W, bHight, gHight_1, gHight);
-                standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
-                standChild.localPosition = new Vector3(rayPoint.x, x_2, -gHight);
+                length = getOtherVal(bHight, gHight * 2);
+                isFalldown = checkLieArea(GameDefine.TYPE_W, bHight, length, gHight);
+                standTs.position = new Vector3(rayPoint.x, standY, rayPoint.z);
+                standChild.localPosition = new Vector3(rayPoint.x, childY, -gHight);
                 rayPoint.z = UtilUser.instance.holdOne(rayPoint.z, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_W);
-                    if(gHight_2 < rayPoint.z) {
-                        standTs.position = new Vector3(rayPoint.x, x_3, gHight_2);
-                        standChild.localPosition = new Vector3(0, x_2, -gHight + (rayPoint.z - gHight_2));
+                    bound = GroundManager.instance.mapBounds(GameDefine.TYPE_W);
+                    if(bound < rayPoint.z) {
+                        standTs.position = new Vector3(rayPoint.x, standY, bound);
+                        standChild.localPosition = new Vector3(0, childY, -gHight + (rayPoint.z - bound));
                     }
                 }
             }
@@ -281,16 +281,16 @@ public class RollCubeNew : MonoBehaviour {
             if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y, transform.position.z - rayDis), Vector3.forward, out hitInfo, rayDis, objLayer)) {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.z - posPoint.z);
-                gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(GameDefine.TYPE_S, bHight, gHight_1, gHight);
-                standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
-                standChild.localPosition = new Vector3(rayPoint.x, x_2, gHight);
+                length = getOtherVal(bHight, gHight * 2);
+                isFalldown = checkLieArea(GameDefine.TYPE_S, bHight, length, gHight);
+                standTs.position = new Vector3(rayPoint.x, standY, rayPoint.z);
+                standChild.localPosition = new Vector3(rayPoint.x, childY, gHight);
                 rayPoint.z = UtilUser.instance.holdOne(rayPoint.z, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_S);
-                    if (gHight_2 > rayPoint.z) {
-                        standTs.position = new Vector3(rayPoint.x, x_3, gHight_2);
-                        standChild.localPosition = new Vector3(0, x_2, gHight - (gHight_2 - rayPoint.z));
+                    bound = GroundManager.instance.mapBounds(GameDefine.TYPE_S);
+                    if (bound > rayPoint.z) {
+                        standTs.position = new Vector3(rayPoint.x, standY, bound);
+                        standChild.localPosition = new Vector3(0, childY, gHight - (bound - rayPoint.z));
                     }
                 }
             }
@@ -298,16 +298,16 @@ public class RollCubeNew : MonoBehaviour {
             if (Physics.Raycast(new Vector3(transform.position.x - rayDis, transform.position.y, transform.position.z), Vector3.right, out hitInfo, rayDis, objLayer)) {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.x - posPoint.x);
-                gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(GameDefine.TYPE_A, bHight, gHight_1, gHight);
-                standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
-                standChild.localPosition = new Vector3(gHight, x_2, 0);
+                length = getOtherVal(bHight, gHight * 2);
+                isFalldown = checkLieArea(GameDefine.TYPE_A, bHight, length, gHight);
+                standTs.position = new Vector3(rayPoint.x, standY, rayPoint.z);
+                standChild.localPosition = new Vector3(gHight, childY, 0);
                 rayPoint.x = UtilUser.instance.holdOne(rayPoint.x, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_A);
-                    if(gHight_2 > rayPoint.x) {
-                        standTs.position = new Vector3(UtilUser.instance.holdOne(gHight_2, 10), x_3, rayPoint.z);
-                        standChild.localPosition = new Vector3(gHight - (gHight_2 - rayPoint.x), x_2, 0);
+                    bound = GroundManager.instance.mapBounds(GameDefine.TYPE_A);
+                    if(bound > rayPoint.x) {
+                        standTs.position = new Vector3(UtilUser.instance.holdOne(bound, 10), standY, rayPoint.z);
+                        standChild.localPosition = new Vector3(gHight - (bound - rayPoint.x), childY, 0);
                     }
                 }
             }
@@ -315,21 +315,21 @@ public class RollCubeNew : MonoBehaviour {
             if (Physics.Raycast(new Vector3(transform.position.x + rayDis, transform.position.y, transform.position.z), Vector3.left, out hitInfo, rayDis, objLayer)) {
                 rayPoint = hitInfo.point;
                 gHight = Mathf.Abs(rayPoint.x - posPoint.x);
-                gHight_1 = getOtherVal(bHight, gHight * 2);
-                isFalldown = checkLieArea(GameDefine.TYPE_D, bHight, gHight_1, gHight);
-                standTs.position = new Vector3(rayPoint.x, x_3, rayPoint.z);
-                standChild.localPosition = new Vector3(-gHight, x_2, 0);
+                length = getOtherVal(bHight, gHight * 2);
+                isFalldown = checkLieArea(GameDefine.TYPE_D, bHight, length, gHight);
+                standTs.position = new Vector3(rayPoint.x, standY, rayPoint.z);
+                standChild.localPosition = new Vector3(-gHight, childY, 0);
                 rayPoint.x = UtilUser.instance.holdOne(rayPoint.x, 10);
                 if (isFalldown) {
-                    gHight_2 = GroundManager.instance.mapBounds(GameDefine.TYPE_D);
-                    if (gHight_2 < rayPoint.x) {
-                        standTs.position = new Vector3(gHight_2, x_3, rayPoint.z);
-                        standChild.localPosition = new Vector3(-gHight + (rayPoint.x - gHight_2), x_2, 0);
+                    bound = GroundManager.instance.mapBounds(GameDefine.TYPE_D);
+                    if (bound < rayPoint.x) {
+                        standTs.position = new Vector3(bound, standY, rayPoint.z);
+                        standChild.localPosition = new Vector3(-gHight + (rayPoint.x - bound), childY, 0);
                     }
                 }
             }
         }
-        groundArea = UtilUser.instance.holdOne(bHight * gHight_1, 10);
+        groundArea = UtilUser.instance.holdOne(bHight * length, 10);
     }
 
     //the val neither lie1 nor lie2

@@ -37,8 +37,8 @@ public class ChangeSceneManager {
 		int sceneCount = SceneManager.sceneCount;
 		for (int i = 0 ; i < sceneCount ; i++)
 		{
-			Scene xx = SceneManager.GetSceneAt (i);
-			if (xx.name == "chapterUI")
+			Scene scene = SceneManager.GetSceneAt (i);
+			if (scene.name == "chapterUI")
 			{
 				return true;
 			}
@@ -51,10 +51,10 @@ public class ChangeSceneManager {
 		int sceneCount = SceneManager.sceneCount;
 		for (int i = 0 ; i < sceneCount ; i++)
 		{
-			Scene xx = SceneManager.GetSceneAt (i);
-			if (xx.name != "tramiScene")
+			Scene scene = SceneManager.GetSceneAt (i);
+			if (scene.name != "tramiScene")
 			{
-				SceneManager.UnloadSceneAsync (xx);
+				SceneManager.UnloadSceneAsync (scene);
 			}
 		}
 	}
@@ -65,10 +65,10 @@ public class ChangeSceneManager {
 		int sceneCount = SceneManager.sceneCount;
 		for (int i = 0 ; i < sceneCount ; i++)
 		{
-			Scene xx = SceneManager.GetSceneAt (i);
-			if (xx.name == "tramiScene")
+			Scene scene = SceneManager.GetSceneAt (i);
+			if (scene.name == "tramiScene")
 			{
-				SceneManager.UnloadSceneAsync (xx);
+				SceneManager.UnloadSceneAsync (scene);
 				break;
 			}
 		}
@@ -80,10 +80,10 @@ public class ChangeSceneManager {
 		if (sceneCount == 1) return ;
 		for (int i = 0 ; i < sceneCount ; i++)
 		{
-			Scene xx = SceneManager.GetSceneAt (i);
-			if (xx.name != "chapterUI")
+			Scene scene = SceneManager.GetSceneAt (i);
+			if (scene.name != "chapterUI")
 			{
-				SceneManager.UnloadSceneAsync (xx);	
+				SceneManager.UnloadSceneAsync (scene);	
 			}
 		}
 	}
@@ -109,10 +109,10 @@ public class ChangeSceneManager {
 		int sceneCount = SceneManager.sceneCount;
 		for (int i = 0 ; i < sceneCount ; i++)
 		{
-			Scene xx = SceneManager.GetSceneAt (i);
-			if (xx.name == "chapterUI")
+			Scene scene = SceneManager.GetSceneAt (i);
+			if (scene.name == "chapterUI")
 			{
-				SceneManager.UnloadSceneAsync (xx);	
+				SceneManager.UnloadSceneAsync (scene);	
 				break;
 			}
 		}
