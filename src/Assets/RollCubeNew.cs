@@ -485,16 +485,6 @@ public class RollCubeNew : MonoBehaviour {
         setRotate = true;
     }
 
-    public float getHelfHight() {
-        RaycastHit hitInfo;
-        Vector3 posPoint = Vector3.zero;
-        if (Physics.Raycast(new Vector3(transform.position.x, transform.position.y + rayDis, transform.position.z), Vector3.down, out hitInfo, rayDis, objLayer)) {
-            posPoint = hitInfo.point;
-        }
-        float helfPosY = posPoint.y - transform.position.y;//the posY at y-axis of helf whole object during the collider
-        return UtilUser.instance.holdOne(helfPosY, 10);
-    }
-
     private void setIsTriggerFalse() {
         col.isTrigger = false;
     }
